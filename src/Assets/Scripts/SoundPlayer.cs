@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SoundPlayer : MonoBehaviour {
+    public SoundPlayer(){
+    }
+}
