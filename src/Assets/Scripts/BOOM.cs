@@ -18,7 +18,7 @@ public class BOOM: MonoBehaviour
 
 	void FixedUpdate()
 	{
-		if (GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroicScripture>().Building == HeroicScripture.BuildingState.AttackOnTitan)
+		if (GameObject.FindGameObjectWithTag("Hero").GetComponent<HeroicScripture>().Building == HeroicScripture.BuildPhase.NotBuilding)
 		{
 
 			foreach (var rigidbody in GameObject.FindGameObjectWithTag("Hero").GetComponentsInChildren<Rigidbody2D>())

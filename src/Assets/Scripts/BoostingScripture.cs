@@ -37,7 +37,7 @@ public class BoostingScripture : AbstractAttachable
 		base.Update();
 		if (IsAttached)
 		{
-			if(hero.Building == HeroicScripture.BuildingState.AttackOnTitan)
+			if(hero.Building == HeroicScripture.BuildPhase.NotBuilding)
 			{ 
 			bool B1 = Input.GetButton("Button 1"); 
 			bool B2 = Input.GetButton("Button 2");
