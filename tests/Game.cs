@@ -1,0 +1,44 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Plays scene 0 as the host does: loads it through MainScene.Load, holds buttons and runs frames.
+static class Game {
+	static Game() {
+		SceneManager.scenes.Add(MainScene.Load);
+	}
+
+	// A fresh scene for a new player: no name, no tutorial seen, no achievement earned.
+	public static GameObject Load(string name = null, int seed = 1) {
+		UnityEngine.Random.InitState(seed);
+		Messages.HamsterName = name;
+		ResetMessages();
+		Time.timeScale = 1f;
+		Input.Hold();
+		SceneManager.LoadScene(0);
+		Frames(1);
+		return GameObject.FindGameObjectWithTag("Hero");
+	}
+
+	public static void ResetMessages() {
+		for (int i = 0; i < Messages.achievments.Length; i++) Messages.achievments[i].achieved = false;
+		foreach (var type in Messages.messages.Keys.ToList()) {
+			var message = Messages.messages[type];
+			message.alreadySeen = false;
+			Messages.messages[type] = message;
+		}
+	}
+
+	public static void Frames(int count, params string[] buttons) {
+		Input.Hold(buttons);
+		for (int i = 0; i < count; i++) Engine.Frame();
+		Input.Hold();
+	}
+
+	public static T Find<T>(string name) where T : Component {
+		return Object.FindObjectsOfType<T>().First(c => c.name == name);
+	}
+}
