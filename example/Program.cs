@@ -17,7 +17,7 @@ public static class Program {
 		PrintScreen();
 		string line;
 		while ((line = Console.ReadLine()) != null) {
-			string[] words = line.Trim().Split(new[] { ' ' }, 2);
+			string[] words = line.TrimEnd((char)13).Split(new[] { (char)32 }, 2);
 			string rest = words.Length > 1 ? words[1] : "";
 			switch (words[0]) {
 				case "wait": Run(rest, new string[0]); break;

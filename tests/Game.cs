@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -38,7 +40,22 @@ static class Game {
 		Input.Hold();
 	}
 
+	// Fires the cannon as it stands, with Button 1.
+	public static GameObject Fire() {
+		Frames(1, "Button 1");
+		return GameObject.FindGameObjectWithTag("Hero");
+	}
+
+	// What the game printed (logs and sounds) while it played.
+	public static string Log(Action play) {
+		TextWriter screen = Console.Out;
+		var log = new StringWriter();
+		Console.SetOut(log);
+		try { play(); } finally { Console.SetOut(screen); }
+		return log.ToString();
+	}
+
 	public static T Find<T>(string name) where T : Component {
-		return Object.FindObjectsOfType<T>().First(c => c.name == name);
+		return UnityEngine.Object.FindObjectsOfType<T>().First(c => c.name == name);
 	}
 }

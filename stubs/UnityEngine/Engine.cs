@@ -103,7 +103,8 @@ namespace UnityEngine {
 		}
 
 		static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map) {
-			var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
+			var copy = new GameObject(original.name) { tag = original.tag };
+			copy.SetActive(original.activeSelf);
 			map[original] = copy;
 			map[original.transform] = copy.transform;
 			copy.transform.parent = parent;
