@@ -46,6 +46,34 @@ static class Game {
 		return GameObject.FindGameObjectWithTag("Hero");
 	}
 
+	// Fires, lets half a second pass, then holds the ball still in the clear sky far right of the world's parts.
+	public static GameObject Fly(float height = 500f) {
+		GameObject hero = Load("Bob");
+		hero.transform.position = new Vector3(1000f, height, 0f);
+		Fire();
+		Frames(25);
+		hero.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
+		hero.GetComponent<Rigidbody2D>().angularVelocity = 0f;
+		return hero;
+	}
+
+	public static T Spawn<T>(string prefab, Vector3 at) where T : Component {
+		return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(prefab), at, Quaternion.identity)).GetComponent<T>();
+	}
+
+	// Puts a part from the prefab where it touches the ship, then plays the build until it is fixed,
+	// closing the part's tutorial with Button 2.
+	public static T Attach<T>(string prefab, Vector3 at) where T : AbstractAttachable {
+		return Attach(Spawn<T>(prefab, at));
+	}
+
+	public static T Attach<T>(T part) where T : AbstractAttachable {
+		var tutorial = GameObject.FindGameObjectWithTag("Hero").GetComponent<TutorialScripture>();
+		for (int i = 0; i < 1000 && part && !part.IsAttached; i++)
+			Frames(1, tutorial.currentlyDisplayingAMessage ? new[] { "Button 2" } : new string[0]);
+		return part;
+	}
+
 	// What the game printed (logs and sounds) while it played.
 	public static string Log(Action play) {
 		TextWriter screen = Console.Out;

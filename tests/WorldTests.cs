@@ -7,7 +7,7 @@ public class WorldTests {
 
 	static int[] Rows<T>(System.Func<T, bool> which = null) where T : Component {
 		return UnityEngine.Object.FindObjectsOfType<T>().Where(which ?? (c => true))
-			.Select(c => (int)System.Math.Floor(c.transform.position.y / Tile)).Distinct().OrderBy(r => r).ToArray();
+			.Select(c => (int)(c.transform.position.y / Tile)).Distinct().OrderBy(r => r).ToArray();
 	}
 
 	[Fact]

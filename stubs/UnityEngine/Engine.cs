@@ -15,6 +15,7 @@ namespace UnityEngine {
 		// One frame of Time.fixedDeltaTime: Start, FixedUpdate and physics, Update, coroutines, destroys, scene load.
 		public static void Frame() {
 			inFrame = true;
+			DestroyPending();
 			Input.NextFrame();
 			while (Behaviours().Any(b => !b.started)) {
 				foreach (MonoBehaviour b in Behaviours().Where(b => !b.started).ToList()) {

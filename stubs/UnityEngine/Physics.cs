@@ -28,7 +28,7 @@ namespace UnityEngine {
 				gameObject.components.Remove(joint);
 				joint.destroyed = true;
 				Engine.SendAll(gameObject, "OnJointBreak2D", joint);
-				joint = Holder();
+				joint = null;
 			}
 			if (joint != null) joint.connectedBody.AddForce(f);
 			else force += f;
