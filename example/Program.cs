@@ -24,7 +24,7 @@ public static class Program {
 				case "hold": Hold(rest); break;
 				case "type": Type(rest); break;
 				case "click": Click(rest); break;
-				case "screenshot": ScreenshotUtil.TakeScreenshot(Camera.main, 320, 240); break;
+				case "screenshot": Screenshot(); break;
 				case "": continue;
 				default: Console.WriteLine("commands: wait N, hold 1|2|12|reset N, type TEXT, click ok|dice, screenshot"); continue;
 			}
@@ -42,6 +42,15 @@ public static class Program {
 		string[] words = rest.Split(' ');
 		string[] buttons = words[0] == "reset" ? new[] { "Reset" } : words[0].Select(c => "Button " + c).ToArray();
 		Run(words[1], buttons);
+	}
+
+	// An exception is logged and the game goes on, as in Unity.
+	static void Screenshot() {
+		try {
+			ScreenshotUtil.TakeScreenshot(Camera.main, 320, 240);
+		} catch (Exception e) {
+			Debug.LogError(e.GetType().Name + ": " + e.Message);
+		}
 	}
 
 	static InputField NameField() {

@@ -9,7 +9,11 @@ using Xunit;
 
 // Plays scene 0 as the host does: loads it through MainScene.Load, holds buttons and runs frames.
 static class Game {
+	// The web stand-ins on a free loopback port, reached through the proxy setting as the README runs them.
+	public static readonly string Web = WebServices.Start(0).Urls.First();
+
 	static Game() {
+		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy(Web);
 		SceneManager.scenes.Add(MainScene.Load);
 	}
 

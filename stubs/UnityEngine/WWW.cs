@@ -4,12 +4,12 @@ using System.Net.Http;
 
 namespace UnityEngine {
 	public class WWW {
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 		public readonly string text = "";
 
 		// The download is done before the constructor returns, so a coroutine that yields it goes on next frame.
 		public WWW(string url) {
 			try {
+				using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 				HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult();
 				if (response.IsSuccessStatusCode) text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 			} catch (Exception) {

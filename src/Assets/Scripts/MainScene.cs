@@ -95,7 +95,7 @@ public class MainScene {
 		heroic.BuildDirectionSpeed = 90f;
 		heroic.BuildRotationSpeed = 90f;
 		heroic.HomingMaxDuration = 3.3f;
-		heroic.HomingSpeed = 5f;
+		heroic.HomingSpeed = 2f;
 		heroic.RestitutionFactor = 300f;
 		heroic.maxHealth = 100f;
 		heroic.messageDisplayer = tutorial;
