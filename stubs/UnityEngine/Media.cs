@@ -55,8 +55,7 @@ namespace UnityEngine {
 
 	public class RenderTexture : Object {
 		public static RenderTexture active;
-		public readonly int width, height;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth) { }
 	}
 
 	public enum TextureFormat { RGB24 }
