@@ -50,8 +50,8 @@ namespace UnityEngine {
 		}
 	}
 
-	public class Collider2D : Behaviour {
-		internal virtual Rect Box() { return new Rect(transform.position.x, transform.position.y, 0f, 0f); }
+	public abstract class Collider2D : Behaviour {
+		internal abstract Rect Box();
 	}
 
 	public class BoxCollider2D : Collider2D {
