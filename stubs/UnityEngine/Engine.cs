@@ -17,8 +17,9 @@ namespace UnityEngine {
 			inFrame = true;
 			DestroyPending();
 			Input.NextFrame();
-			while (Behaviours().Any(b => !b.started)) {
-				foreach (MonoBehaviour b in Behaviours().Where(b => !b.started).ToList()) {
+			List<MonoBehaviour> fresh;
+			while ((fresh = Behaviours().Where(b => !b.started).ToList()).Count > 0) {
+				foreach (MonoBehaviour b in fresh) {
 					b.started = true;
 					b.Send("Start");
 				}

@@ -47,7 +47,7 @@ namespace UnityEngine {
 
 		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
 
-		public Vector3 TransformPoint(Vector3 p) {
+		internal Vector3 TransformPoint(Vector3 p) {
 			Vector3 inParent = localPosition + localRotation * Vector3.Scale(localScale, p);
 			return parent == null ? inParent : parent.TransformPoint(inParent);
 		}
