@@ -24,6 +24,11 @@ public class SkyTests {
 		Assert.NotEqual(spin.z, first.transform.eulerAngles.z);
 		Game.Frames(600);
 		Assert.InRange(Object.FindObjectsOfType<MeteoriteScripture>().Count(m => m.transform.position.y > 400f), 3, 7);
+		int flying = Object.FindObjectsOfType<MeteoriteScripture>().Length;
+		Messages.FreezeTime();
+		Game.Frames(600);
+		Messages.UnfreezeTime();
+		Assert.Equal(flying, Object.FindObjectsOfType<MeteoriteScripture>().Length);
 		first.MaxTravelDist = 50f;
 		Game.Frames(1);
 		Assert.True(first == null);

@@ -17,7 +17,7 @@ public class MeteoriteSpawnification : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        Cooldown -= Time.fixedDeltaTime;
+        Cooldown -= Time.deltaTime;
         DoStuff();
     }
 
