@@ -47,6 +47,11 @@ public class StartTests {
 		tutorial.inputField.text = "Hamsterrific Hamsterington III";
 		tutorial.CheckNameAndStartGameIfValid();
 		Assert.Equal("Hamsterrific Hamsteringto", Messages.HamsterName);
+
+		tutorial = Game.Load().GetComponent<TutorialScripture>();
+		tutorial.DisplayMessage("Hello");
+		tutorial.DisplayInputName(null, null);
+		Assert.True(tutorial.inputField.gameObject.activeInHierarchy);
 	}
 
 	[Fact]

@@ -56,6 +56,7 @@ public class TutorialScripture : MonoBehaviour {
         if (Messages.HamsterName == null) {
             backgroundImage.gameObject.SetActive(true);
             backgroundImage.enabled = true;
+            inputField.gameObject.SetActive(true);
             inputField.enabled = true;
             inputField.Select();
             inputField.ActivateInputField();
