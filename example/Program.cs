@@ -8,6 +8,8 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public static class Program {
+	const string Usage = "commands: wait N, hold 1|2|12|reset N, type TEXT, click ok|dice, screenshot";
+
 	public static void Main(string[] args) {
 		Console.OutputEncoding = System.Text.Encoding.UTF8;
 		if (args.Length > 0) UnityEngine.Random.InitState(int.Parse(args[0]));
@@ -26,22 +28,24 @@ public static class Program {
 				case "click": Click(rest); break;
 				case "screenshot": Screenshot(); break;
 				case "": continue;
-				default: Console.WriteLine("commands: wait N, hold 1|2|12|reset N, type TEXT, click ok|dice, screenshot"); continue;
+				default: Console.WriteLine(Usage); continue;
 			}
 			PrintScreen();
 		}
 	}
 
 	static void Run(string frames, string[] buttons) {
+		int count;
+		if (!int.TryParse(frames, out count)) Console.WriteLine(Usage);
 		Input.Hold(buttons);
-		for (int i = int.Parse(frames); i > 0; i--) Engine.Frame();
+		for (int i = count; i > 0; i--) Engine.Frame();
 		Input.Hold();
 	}
 
 	static void Hold(string rest) {
 		string[] words = rest.Split(' ');
 		string[] buttons = words[0] == "reset" ? new[] { "Reset" } : words[0].Select(c => "Button " + c).ToArray();
-		Run(words[1], buttons);
+		Run(words.Length > 1 ? words[1] : "", buttons);
 	}
 
 	// An exception is logged and the game goes on, as in Unity.

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -52,6 +54,13 @@ public class StartTests {
 		tutorial.DisplayMessage("Hello");
 		tutorial.DisplayInputName(null, null);
 		Assert.True(tutorial.inputField.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void TheHostAnswersACountThatIsMissingWithItsHelp() {
+		Console.SetIn(new StringReader("wait\nhold 1\nwait x\n"));
+		string screen = Game.Log(() => Program.Main(new string[0]));
+		Assert.Equal(3, screen.Split("commands: wait N").Length - 1);
 	}
 
 	[Fact]
