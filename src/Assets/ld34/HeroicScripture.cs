@@ -242,7 +242,7 @@ public class HeroicScripture : MonoBehaviour {
 		Building = BuildPhase.BuildMode;
 		RemainingBuildMode = (TotalAttachCount >= 2) ? BuildModeDuration : (1.7f * BuildModeDuration);
 		Vector3 RelPos = transform.InverseTransformVector(candidate.transform.position - transform.position);
-		BuildDirection = 57.29578f * Mathf.Atan2(RelPos.y, RelPos.x);
+		BuildDirection = Mathf.Rad2Deg * Mathf.Atan2(RelPos.y, RelPos.x);
 		BuildRotation = candidate.transform.rotation.eulerAngles.z - transform.rotation.eulerAngles.z;
 		BuildCandidate = candidate;
 		BuildCandidate.transform.parent = transform;
