@@ -129,7 +129,7 @@ public class HeroicScripture : MonoBehaviour {
         smallGlassExplosion = go.GetComponent<ParticleSystem>();
 
 		if(Messages.HamsterName == null) messageDisplayer.DisplayInputName(DoPossibleTutorial, typeof(HeroicScripture));
-        LenToCm = GameObject.FindGameObjectWithTag("Hero").GetComponent<AltitudeScripture>().LenToMeters * CameraDistInitial;
+        LenToCm = GameObject.FindGameObjectWithTag("Hero").GetComponent<AltitudeScripture>().LenToMeters * 100;
 
 		highscore = GetComponent<HighscoreScritpure>();
 	}
@@ -446,7 +446,7 @@ public class HeroicScripture : MonoBehaviour {
 	/// </summary>
 	void updateGravity() {
 		if (!gravityDisabled) {
-			float gravity = 1 + ((float)transform.position.y - CameraDistInitial) / 300;
+			float gravity = 1 + (transform.position.y - 100) / 300;
 			if (gravity < 1) gravity = 1f;
 			if (CurrentBoosterCount == 0) gravity = 9.81f;
 			/*
