@@ -155,10 +155,10 @@ public class AbstractAttachable : MonoBehaviour
 		Debug.Log("It ded.");
 		playExplosionSound();
 		Destroy(gameObject);
-		GameObject drop = (GameObject)Instantiate(Resources.Load("explod")
+		GameObject explosion = (GameObject)Instantiate(Resources.Load("explod")
 			, transform.position
 			, Quaternion.identity);
-		drop.GetComponent<BOOM>().New(transform.position, ExplodPower);
+		explosion.GetComponent<BOOM>().New(transform.position, ExplodPower);
 		if (this is BoostingScripture)
 		{
 			hero.CurrentBoosterCount--;

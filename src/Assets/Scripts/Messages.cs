@@ -183,11 +183,11 @@ public class Messages{
 		if(obj is GameObject){
 			var gameObj = obj as GameObject;
 
-			bool boughteShield = false;
-			boughteShield |= null != gameObj.GetComponent<AbstractAttachable>();
-			boughteShield &= null == gameObj.GetComponent<BoostingScripture>();
+			bool isShield = false;
+			isShield |= null != gameObj.GetComponent<AbstractAttachable>();
+			isShield &= null == gameObj.GetComponent<BoostingScripture>();
 
-			return boughteShield;
+			return isShield;
 		}
 		return false;
 	}

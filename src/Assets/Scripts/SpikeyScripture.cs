@@ -22,12 +22,12 @@ public class SpikeyScripture : MonoBehaviour {
 
 		float CalcDamage = Damage * Util.DamageModifier(coll.relativeVelocity);
 
-		var shibboo = coll.gameObject.GetComponent<AbstractAttachable>();
-		if ( shibboo != null ) {
-			if(DieOnCollision && !(shibboo is BoostingScripture)){
+		var attachable = coll.gameObject.GetComponent<AbstractAttachable>();
+		if ( attachable != null ) {
+			if(DieOnCollision && !(attachable is BoostingScripture)){
 				CalcDamage = 0.001f;
 			}
-			shibboo.Damage(CalcDamage, coll.relativeVelocity);
+			attachable.Damage(CalcDamage, coll.relativeVelocity);
 			if(DieOnCollision){
 				Riperino();
 			}
@@ -45,8 +45,8 @@ public class SpikeyScripture : MonoBehaviour {
 	public void Riperino(){
 		Debug.Log("Enemy ded.");
 		Destroy(gameObject);
-		var some = Instantiate(Resources.Load("explod"), transform.position , Quaternion.identity) as GameObject;
-		some.GetComponent<BOOM>().New(transform.position, ExplodPower, 0.2f);
+		var explosion = Instantiate(Resources.Load("explod"), transform.position , Quaternion.identity) as GameObject;
+		explosion.GetComponent<BOOM>().New(transform.position, ExplodPower, 0.2f);
 	}
 
 	public void MakeGrey(){

@@ -324,33 +324,33 @@ public class WorldGenerator : MonoBehaviour
 
         Vector3 position = new Vector3(x * TileSize + TileSize / 2, y * TileSize + TileSize / 2, 0);
         GameObject tile = (GameObject)Instantiate(ObjectUnpassableTile, position, Quaternion.identity);
-        UnpassableTile us = tile.GetComponent<UnpassableTile>();
-        us.Initiate(TileSize);
+        UnpassableTile unpassableTile = tile.GetComponent<UnpassableTile>();
+        unpassableTile.Initiate(TileSize);
     }
 
     // Add tile to existing generated tiles
     void AddTile(int x, int y, bool Passable)
     {
-        Dictionary<int, bool> tmp;
-        if (GeneratedTiles.TryGetValue(x, out tmp))
+        Dictionary<int, bool> column;
+        if (GeneratedTiles.TryGetValue(x, out column))
         {
-            tmp.Add(y, Passable);
+            column.Add(y, Passable);
         }
         else
         {
-            Dictionary<int, bool> tmp2 = new Dictionary<int, bool>();
-            tmp2.Add(y, Passable);
-            GeneratedTiles.Add(x, tmp2);
+            Dictionary<int, bool> newColumn = new Dictionary<int, bool>();
+            newColumn.Add(y, Passable);
+            GeneratedTiles.Add(x, newColumn);
         }
     }
 
     // Returns true if tile with given coordinates already exists
     bool TileExists(int x, int y)
     {
-        Dictionary<int, bool> tmp;
-        if (GeneratedTiles.TryGetValue(x, out tmp))
+        Dictionary<int, bool> column;
+        if (GeneratedTiles.TryGetValue(x, out column))
         {
-            return tmp.ContainsKey(y);
+            return column.ContainsKey(y);
         }
         else
         {
