@@ -18,17 +18,17 @@ public class MeteoriteSpawnification : MonoBehaviour {
     // Update is called once per frame
     void Update () {
         Cooldown -= Time.deltaTime;
-        DoStuff();
+        SpawnDueMeteorites();
     }
 
     public void FastForward(float timeDelta)
     {
         Start();
         Cooldown -= timeDelta;
-        DoStuff();
+        SpawnDueMeteorites();
     }
 
-    private void DoStuff()
+    private void SpawnDueMeteorites()
     {
         while (Cooldown < 0)
         {

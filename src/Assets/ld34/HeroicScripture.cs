@@ -238,7 +238,7 @@ public class HeroicScripture : MonoBehaviour {
 
 	void StartBuilding(GameObject candidate) {
 		Debug.Log("Entering build mode!");
-		playStartphaseStartSound();
+		playBuildphaseStartSound();
 		Building = BuildPhase.BuildMode;
 		RemainingBuildMode = (TotalAttachCount >= 2) ? BuildModeDuration : (1.7f * BuildModeDuration);
 		Vector3 RelPos = transform.InverseTransformVector(candidate.transform.position - transform.position);
@@ -505,7 +505,7 @@ public class HeroicScripture : MonoBehaviour {
         attachingSoundSource.Play();
     }
 
-    private void playStartphaseStartSound() {
+    private void playBuildphaseStartSound() {
         if (!buildphaseStartSource) {
             buildphaseStartSource = gameObject.AddComponent<AudioSource>();
             buildphaseStartSource.clip = buildphaseStartSound;

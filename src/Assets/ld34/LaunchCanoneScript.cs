@@ -38,7 +38,7 @@ public class LaunchCanoneScript : MonoBehaviour {
         hero.transform.position = canonCenter;
         hero.GetComponent<Rigidbody2D>().isKinematic = true;
 
-		setStuffEnabled(false);
+		setLaunched(false);
     }
 
     #region Update
@@ -78,7 +78,7 @@ public class LaunchCanoneScript : MonoBehaviour {
 
         Vector3 normedLaunchVec = (launchPoint.transform.position - canonCenter).normalized;
         Rigidbody2D heroPhysics = hero.GetComponent<Rigidbody2D>();
-        setStuffEnabled(true);
+        setLaunched(true);
         heroPhysics.angularVelocity = 1000f;
         heroPhysics.velocity = normedLaunchVec * canonForce;
         hero.SetActive(true);
@@ -93,7 +93,7 @@ public class LaunchCanoneScript : MonoBehaviour {
         cannonLaunchSource.Play();
     }
 
-	private void setStuffEnabled(bool value) {
+	private void setLaunched(bool value) {
 		launchPoint.SetActive (value);
 		if (value) {
 			foreach (ParticleSystem particle in launchPoint.GetComponentsInChildren<ParticleSystem>())// 2 child trees, one for explosion one for sparkles
