@@ -27,14 +27,13 @@ public class Messages{
 	public static Achievment[] achievments;
 
 	static Messages(){
-		var Message = new Dictionary<Type, TutorialMessage>();
-		Message.Add(typeof(BoostingScripture), new TutorialMessage(){
+		messages = new Dictionary<Type, TutorialMessage>();
+		messages.Add(typeof(BoostingScripture), new TutorialMessage(){
 			message = "Choose a spot to attach this booster\nbefore the time runs out!"});
-		Message.Add(typeof(AbstractAttachable), new TutorialMessage(){
+		messages.Add(typeof(AbstractAttachable), new TutorialMessage(){
 			message = "You picked up a sturdy shield!"});
-		Message.Add(typeof(HeroicScripture), new TutorialMessage(){
+		messages.Add(typeof(HeroicScripture), new TutorialMessage(){
 			message = "Welcome to HamsterX!\nStart by launching yourself at a booster!\n\n\nControls\nLeft Arrow / Right Arrow\n-or-\nLeft Mouse Button / Right Mouse Button"});
-		messages = Message;
 
 		achievments = new Achievment[]
 		{
@@ -99,8 +98,7 @@ public class Messages{
 	public static void CheckAchievments(System.Object obj, Text text){
 		for(int i = 0; i < achievments.Length; ++i){
 			if(!achievments[i].achieved){
-				var checkValue = achievments[i].achievmentChecker(obj);
-				if(checkValue){
+				if(achievments[i].achievmentChecker(obj)){
 					achievments[i].achieved = true;
 					UpdateAchievmentText(text);
 				}

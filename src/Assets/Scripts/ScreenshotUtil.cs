@@ -33,7 +33,7 @@ public class ScreenshotUtil : MonoBehaviour {
 
     private static void uploadToImgur(byte[] bytes)
     {
-        using (WebClient client = new System.Net.WebClient())
+        using (WebClient client = new WebClient())
         {
             NameValueCollection values = new NameValueCollection
             {
@@ -41,8 +41,7 @@ public class ScreenshotUtil : MonoBehaviour {
                 {"image", Convert.ToBase64String(bytes)}
             };
             byte[] response = client.UploadValues("http://imgur.com/api/upload.xml", values);
-            var str = getImgurLink(XDocument.Load(new MemoryStream(response)).ToString());
-            Debug.Log(str);
+            Debug.Log(getImgurLink(XDocument.Load(new MemoryStream(response)).ToString()));
         }
     }
 
