@@ -10,9 +10,6 @@ public class LoadingScript : MonoBehaviour
 
     private float currentDirection = 1f;
 
-    public LoadingScript(){
-    }
-
     // Use this for initialization
     public void Start () {
 	}

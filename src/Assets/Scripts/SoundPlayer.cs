@@ -1,6 +1,4 @@
 using UnityEngine;
 
 public class SoundPlayer : MonoBehaviour {
-    public SoundPlayer(){
-    }
 }
