@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 public class HeroicScripture : MonoBehaviour {
-	#region Promises
+	#region Types
 	public enum BuildPhase { NotBuilding, BuildMode, Homing };
 	#endregion
 
