@@ -91,7 +91,7 @@ public class TutorialScripture : MonoBehaviour {
         var finalStr = string.Empty;
 
         for (int counter = 0; counter < str.Length; ++counter) {
-            int codePoint = Convert.ToInt32(str[counter]);
+            int codePoint = str[counter];
             if (codePoint >= ' ' && codePoint <= '~') {
                 finalStr += str[counter];
             }
